@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ReverseButton : MonoBehaviour {
+
+	public GameObject vehicle;
+
+	// Use this for initialization
+	public void Start () {
+		if (vehicle == null) vehicle = GameObject.FindGameObjectWithTag ("Player");
+	}
+
+	//character controller
+	public void OnPress() {
+	}
+}
