@@ -14,7 +14,7 @@ public class MainMenuHandler : MonoBehaviour
 	public virtual void Awake()
 	{
 		GameObject go = GameObject.Find("Main Camera");
-		script = (c)go.GetComponent("MainMenu");
+		script = (c)go.GetComponent("c");
 		GameObject go2 = GameObject.Find("IAS");
         this.IASScript = (IAS)go2.GetComponent("IAS");
 		// At start the level select panel is shifted one unit along x from its scene position.
@@ -130,7 +130,7 @@ public class MainMenuHandler : MonoBehaviour
 			}
 			else if (num == Global.LEVEL_STATUS_3_STARS)
 			{
-				component.SendMessage("SwitchSprite", "button_level_2stars");
+				component.SendMessage("SwitchSprite", "button_level_3stars");
 			}
 			else
 			{

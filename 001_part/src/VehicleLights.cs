@@ -16,6 +16,11 @@ public class VehicleLights : MonoBehaviour
 	private bool brakelightsOn;
 	public GameObject[] brakelights;
 
+	void Awake ()
+	{
+		vehicleScript = GetComponent(typeof(Vehicle)) as Vehicle;
+	}
+
 	// Called every frame
 	void Update ()
 	{

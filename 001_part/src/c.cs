@@ -547,8 +547,8 @@ public class c : MonoBehaviour
 		Global.SetCarDamage(PlayerPrefs.GetFloat("carDamage", 0.0f));
 		Global.SetVolume(PlayerPrefs.GetFloat("volume", 1.0f));
 		Global.SetQuality(PlayerPrefs.GetInt("quality", QualitySettings.names.Length - 1));
-		// Index 0 and the last slot are never read, e.g. a length of 14 restores missions 1 to 12.
-		int lastMission = Global.missionStatus.Length - 2;
+		// Index 0 is never read, so a length of 13 restores missions 1 to 12, as SaveData saves them.
+		int lastMission = Global.missionStatus.Length - 1;
 		for (int i = 1; i <= lastMission; i++)
 		{
 			if (PlayerPrefs.HasKey("levelStatus_" + i))

@@ -46,7 +46,7 @@ namespace UnityEngine
 
 		static void Awake(MonoBehaviour mb)
 		{
-			if (mb.awoken || !mb.go.activeInHierarchy || mb.destroyed) return;
+			if (mb.awoken || !mb.go.inScene || !mb.go.activeInHierarchy || mb.destroyed) return;
 			mb.awoken = true;
 			Call(mb, "Awake");
 		}
@@ -108,7 +108,19 @@ namespace UnityEngine
 		static void Send(string method, object arg = null)
 		{
 			foreach (MonoBehaviour mb in Live())
-				if (mb && mb.enabled && mb.go.activeInHierarchy) Call(mb, method, arg);
+				if (mb && mb.enabled && mb.go.activeInHierarchy)
+				{
+					if (method != "OnApplicationFocus") Ready(mb);
+					Call(mb, method, arg);
+				}
+		}
+
+		// Start comes before a behaviour's first Update, FixedUpdate, LateUpdate or OnGUI.
+		static void Ready(MonoBehaviour mb)
+		{
+			if (mb.started) return;
+			mb.started = true;
+			Call(mb, "Start");
 		}
 
 		/// <summary>Sends OnApplicationFocus to every live behaviour, as when the window gains or loses focus.</summary>
@@ -122,7 +134,7 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
 			foreach (MonoBehaviour mb in Live())
-				if (!mb.started && mb) { mb.started = true; Call(mb, "Start"); }
+				if (mb && mb.enabled && mb.go.activeInHierarchy) Ready(mb);
 			float frameDelta = Time.deltaTime;
 			while (Time.timeScale > 0 && Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
 			{
@@ -137,7 +149,7 @@ namespace UnityEngine
 			Send("LateUpdate");
 			GUI.BeginFrame();
 			foreach (MonoBehaviour mb in Live())
-				if (mb && mb.enabled && mb.go.activeInHierarchy) { GUI.BeginCall(); Call(mb, "OnGUI"); }
+				if (mb && mb.enabled && mb.go.activeInHierarchy) { Ready(mb); GUI.BeginCall(); Call(mb, "OnGUI"); }
 			GUI.EndFrame();
 			Input.EndFrame();
 			EndFrame();

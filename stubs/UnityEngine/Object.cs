@@ -29,6 +29,13 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static void Destroy(Object o) { Engine.Destroy(o); }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (GameObject g in Engine.scene)
+				if (g && g.activeInHierarchy) found.AddRange(g.components.FindAll(c => type.IsInstanceOfType(c)));
+			return found.ToArray();
+		}
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
