@@ -37,6 +37,7 @@ namespace UnityEngine
 		public struct Drawn
 		{
 			public string kind, text, tooltip, style;
+			public float alpha;
 			public override string ToString() { return kind + " \"" + text + "\"" + (string.IsNullOrEmpty(tooltip) ? "" : " tooltip " + tooltip) + (string.IsNullOrEmpty(style) ? "" : " style " + style); }
 		}
 
@@ -63,7 +64,7 @@ namespace UnityEngine
 		internal static bool Draw(string kind, GUIContent content, GUIStyle style)
 		{
 			string text = content.image ? Name(content.image) : content.text;
-			drawing.Add(new Drawn { kind = kind, text = text, tooltip = content.tooltip, style = style?.name });
+			drawing.Add(new Drawn { kind = kind, text = text, tooltip = content.tooltip, style = style?.name, alpha = color.a });
 			if (kind != "Button" || click == null || click != text) return false;
 			click = null;
 			return true;

@@ -90,6 +90,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.Find(c => type.IsInstanceOfType(c)); }
 		public Component GetComponent(string type) { return components.Find(c => c.GetType().Name == type); }
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
+		public T[] GetComponents<T>() where T : Component { return components.FindAll(c => c is T).ConvertAll(c => (T)c).ToArray(); }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }

@@ -127,7 +127,7 @@ namespace UnityEngine
 			foreach (var pair in now)
 				if (!touching.Contains(pair)) Contact(pair.Item1, pair.Item2, true);
 			foreach (var pair in touching)
-				if (!now.Contains(pair) && pair.Item1 && pair.Item2) Contact(pair.Item1, pair.Item2, false);
+				if (!now.Contains(pair) && all.Contains(pair.Item1) && all.Contains(pair.Item2)) Contact(pair.Item1, pair.Item2, false); // as in Unity, a collider deactivated or destroyed inside sends no exit
 			touching = now;
 		}
 
