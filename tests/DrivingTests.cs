@@ -171,16 +171,21 @@ public class DrivingTests : GameTest
 		Load(1);
 		VehicleManager manager = Find<VehicleManager>("VehicleManager");
 		int before = manager.GetAllVehicles().length;
+		Object.Destroy(Build(() => Levels.Car("Dead", "AI", -100, 40)));
 		GameObject a = Build(() => Levels.Car("A", "AI", -100, 0)), b = Build(() => Levels.Car("B", "AI", -100, 20));
 		Engine.Frame();
 		manager.RegisterVehicle(a);
 		manager.GetAllVehicles().RemoveAt(0);
-		Assert.Equal(before + 2, manager.GetAllVehicles().length);
+		Assert.Equal(before + 3, manager.GetAllVehicles().length);
 		Assert.Equal("VehicleWaypoint1", manager.FindNearestWaypoint(new Vector3(9, 0, 240)).name);
+		// A destroyed car listed before them does not shift which car is removed.
+		manager.RemoveVehiclesInRange(new Vector3(-100, 0, 18), 5);
+		Engine.Frame();
+		Assert.True(a);
+		Assert.False(b);
 		manager.RemoveVehicle(a);
 		Engine.Frame();
 		Assert.False(a);
-		Assert.True(b);
 		Assert.Equal(before + 1, manager.GetAllVehicles().length);
 		manager.RemoveAll();
 		Engine.Frame();

@@ -122,6 +122,7 @@ public class VehicleManager : UnityEngine.MonoBehaviour {
 		for (int i = 0; i < vehicles.length; i++) {
 			UnityEngine.GameObject v = (UnityEngine.GameObject)vehicles[i];
 			if (!((bool)v)) {
+				count++;
 				continue;
 			}
 			float dist = UnityEngine.Vector3.Distance(UnityEngine.Camera.main.transform.position, v.transform.position);
@@ -146,6 +147,7 @@ public class VehicleManager : UnityEngine.MonoBehaviour {
 		for (int i = 0; i < vehicles.length; i++) {
 			UnityEngine.GameObject v = (UnityEngine.GameObject)vehicles[i];
 			if (!((bool)v)) {
+				count++;
 				continue;
 			}
 			float dist = UnityEngine.Vector3.Distance(pos, v.transform.position);
