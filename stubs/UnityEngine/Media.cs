@@ -91,7 +91,7 @@ namespace UnityEngine
 		internal static Texture2D FromPng(string file, string name)
 		{
 			byte[] h = new byte[24];
-			using (FileStream s = File.OpenRead(file)) s.Read(h, 0, 24);
+			using (FileStream s = File.OpenRead(file)) s.ReadExactly(h, 0, 24);
 			int w = h[16] << 24 | h[17] << 16 | h[18] << 8 | h[19], ht = h[20] << 24 | h[21] << 16 | h[22] << 8 | h[23];
 			return new Texture2D(w, ht) { name = name };
 		}
