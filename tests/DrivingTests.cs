@@ -153,7 +153,7 @@ public class DrivingTests : GameTest
 	[Theory]
 	[InlineData(true, 10, 0, 2)] // the wall hides both points ahead
 	[InlineData(false, -40, 0, 0)] // in plain view
-	[InlineData(true, -40, 0, 1)] // z 180 beyond 200
+	[InlineData(true, -25, 0, 1)] // z 180 beyond 200
 	[InlineData(true, 80, 0, 1)] // z 150 nearer than 80
 	[InlineData(true, 10, 180, 0)] // behind; z -150 ahead but in view
 	public void SpawnPointsAreInTheBandAheadEmptyAndOutOfSight(bool wall, float z, float turn, int spawned)
