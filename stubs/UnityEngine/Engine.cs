@@ -111,6 +111,7 @@ namespace UnityEngine
 				if (mb && mb.enabled && mb.go.activeInHierarchy)
 				{
 					if (method != "OnApplicationFocus") Ready(mb);
+					if (method == "OnGUI") GUI.BeginCall();
 					Call(mb, method, arg);
 				}
 		}
@@ -148,8 +149,7 @@ namespace UnityEngine
 			RunRoutines();
 			Send("LateUpdate");
 			GUI.BeginFrame();
-			foreach (MonoBehaviour mb in Live())
-				if (mb && mb.enabled && mb.go.activeInHierarchy) { Ready(mb); GUI.BeginCall(); Call(mb, "OnGUI"); }
+			Send("OnGUI");
 			GUI.EndFrame();
 			Input.EndFrame();
 			EndFrame();

@@ -126,8 +126,9 @@ namespace UnityEngine
 				}
 			foreach (var pair in now)
 				if (!touching.Contains(pair)) Contact(pair.Item1, pair.Item2, true);
+			// As in the engine, a collider deactivated or destroyed inside sends no exit.
 			foreach (var pair in touching)
-				if (!now.Contains(pair) && all.Contains(pair.Item1) && all.Contains(pair.Item2)) Contact(pair.Item1, pair.Item2, false); // as in Unity, a collider deactivated or destroyed inside sends no exit
+				if (!now.Contains(pair) && all.Contains(pair.Item1) && all.Contains(pair.Item2)) Contact(pair.Item1, pair.Item2, false);
 			touching = now;
 		}
 
