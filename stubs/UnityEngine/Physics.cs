@@ -114,15 +114,17 @@ namespace UnityEngine
 				if (rb && g.activeInHierarchy && !rb.isKinematic) g.transform.position += rb.velocity * dt;
 			}
 			List<Collider> all = All();
+			Bounds[] box = all.ConvertAll(c => c.bounds).ToArray();
+			Rigidbody[] body = all.ConvertAll(c => c.attachedRigidbody).ToArray();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = body[i], rb = body[j];
 					if (ra && ra == rb) continue;
 					if (!ra && !rb && !(a is CharacterController) && !(b is CharacterController)) continue;
-					if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
+					if (box[i].Intersects(box[j])) now.Add((a, b));
 				}
 			foreach (var pair in now)
 				if (!touching.Contains(pair)) Contact(pair.Item1, pair.Item2, true);
