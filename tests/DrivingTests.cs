@@ -190,7 +190,7 @@ public class DrivingTests : GameTest
 		manager.RemoveAll();
 		Engine.Frame();
 		Assert.Equal(0, manager.GetAllVehicles().length);
-		Assert.Equal(0, GameObject.FindGameObjectsWithTag("AI").Length);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("AI"));
 	}
 
 	[Fact]
