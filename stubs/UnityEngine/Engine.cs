@@ -14,7 +14,7 @@ namespace UnityEngine
 		static readonly List<Object> doomed = new List<Object>();
 		static readonly List<MonoBehaviour> awaiting = new List<MonoBehaviour>();
 		static readonly List<(MonoBehaviour owner, Coroutine co, float wakeAt, int frame)> routines = new List<(MonoBehaviour, Coroutine, float, int)>();
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string), (MethodInfo, bool)> methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
 		static int building;
 		internal static int pendingLevel = -1;
 
@@ -25,10 +25,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
-			if (c is MonoBehaviour mb && c.go.inScene && c.go.activeInHierarchy)
-			{
-				if (building > 0) awaiting.Add(mb); else Awake(mb);
-			}
+			if (c is MonoBehaviour mb && c.go.inScene && c.go.activeInHierarchy) Wake(mb);
 		}
 
 		internal static void Activated(GameObject go)
@@ -37,11 +34,14 @@ namespace UnityEngine
 			foreach (GameObject g in Hierarchy(go))
 				if (g.activeInHierarchy)
 					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour mb && !mb.awoken)
-						{
-							if (building > 0) { if (!awaiting.Contains(mb)) awaiting.Add(mb); }
-							else Awake(mb);
-						}
+						if (c is MonoBehaviour mb && !mb.awoken) Wake(mb);
+		}
+
+		// While a level is built, Awake waits until all its objects stand.
+		static void Wake(MonoBehaviour mb)
+		{
+			if (building == 0) Awake(mb);
+			else if (!awaiting.Contains(mb)) awaiting.Add(mb);
 		}
 
 		static void Awake(MonoBehaviour mb)
@@ -83,15 +83,16 @@ namespace UnityEngine
 		internal static object Call(Component c, string method, object arg = null)
 		{
 			Type type = c.GetType();
-			if (!methods.TryGetValue((type, method), out MethodInfo m))
+			if (!methods.TryGetValue((type, method), out var found))
 			{
+				MethodInfo m = null;
 				for (Type t = type; t != null && m == null; t = t.BaseType)
 					foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						if (mi.Name == method && mi.GetParameters().Length <= 1) { m = mi; break; }
-				methods[(type, method)] = m;
+				methods[(type, method)] = found = (m, m != null && m.GetParameters().Length == 1);
 			}
-			if (m == null) return null;
-			try { return m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }); }
+			if (found.Item1 == null) return null;
+			try { return found.Item1.Invoke(c, found.Item2 ? new[] { arg } : null); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); return null; }
 		}
 

@@ -72,8 +72,7 @@ namespace UnityEngine
 		}
 		public void SetActiveRecursively(bool value)
 		{
-			self = value;
-			foreach (Transform child in transform.children.ToArray()) child.gameObject.SetActiveRecursively(value);
+			foreach (GameObject g in Engine.Hierarchy(this)) g.self = value;
 			if (value) Engine.Activated(this);
 		}
 
