@@ -45,7 +45,7 @@ public static class Levels
 
 	public static TriggerArea Area(string name, GameObject parent, float x, float z, float size = 10)
 	{
-		GameObject go = Obj(name, parent, x, 0, z);
+		GameObject go = Obj(name, parent, x, 2, z);
 		Box(go, size, 4, size, true);
 		return Add<TriggerArea>(go);
 	}
@@ -113,8 +113,9 @@ public static class Levels
 		Add<IAS>(Obj("IAS"));
 		Add<Analytics>(Obj("Analytics"));
 		Add<MeshRenderer>(Obj("Arrow"));
-		Panels(gui);
+		// The cab stands before the touch buttons, so their Update writes after PlayerControls'.
 		GameObject player = Car("Player", "Player", 0, 0);
+		Panels(gui);
 		Minimap minimap = Add<Minimap>(Obj("Minimap Camera", y: 200));
 		minimap.transform.rotation = Quaternion.Euler(90, 0, 0);
 		Add<Camera>(minimap.gameObject);
@@ -189,6 +190,10 @@ public static class Levels
 		SoundController sound = Add<SoundController>(car);
 		sound.idle = Clip("idle");
 		sound.engine = Clip("engine");
+		sound.gear = Clip("gear");
+		sound.airBreak = Clip("airbreak");
+		sound.reverse = Clip("reverse");
+		sound.horn = Clip("horn");
 		sound.cabDoorOpenClose = Clip("door");
 		sound.collisionSounds = new[] { Clip("crash") };
 		return car;
@@ -242,7 +247,9 @@ public static class Levels
 			Objective(one, "M1_OBJ2", Checkpoint(checkpointType.PrecisionParking, 20, 120, 90)) };
 		GameObject pickup = Checkpoint(checkpointType.PassengerPickup, -30, 60);
 		Checkpoint pickupCheckpoint = pickup.GetComponent<Checkpoint>();
-		pickupCheckpoint.passenger = Pedestrian("Passenger", pickup, -3, 0);
+		// The passenger waits on the side of the cab's passenger point and is no street walker.
+		pickupCheckpoint.passenger = Pedestrian("Passenger", pickup, 3, 0);
+		pickupCheckpoint.passenger.tag = "Untagged";
 		pickupCheckpoint.passenger.GetComponent<PedestrianAI>().waitingForCab = true;
 		Objective trip = Objective(two, "M2_OBJ1", pickup, Checkpoint(checkpointType.PassengerDropOff, -30, 160));
 		trip.hasTimeLimit = true;

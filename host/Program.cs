@@ -11,8 +11,9 @@ public static class Program
 	public static void Main()
 	{
 		Levels.Register();
+		Engine.Render = () => panels = Panels();
 		Engine.LoadLevel(0);
-		Engine.Frame();
+		Frame();
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -30,6 +31,8 @@ public static class Program
 					case "gui": GUI.Click(arg); break;
 					case "move": Place(arg, (t, v) => t.position = v); break;
 					case "turn": Place(arg, (t, v) => t.rotation = Quaternion.Euler(v)); break;
+					case "velocity": Place(arg, (t, v) => { if (t.rigidbody) t.rigidbody.velocity = v; }); break;
+					case "focus": Engine.Focus(bool.Parse(arg)); break;
 					case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); continue;
 					case "screen": Screen(); continue;
 					case "quit": return;
@@ -42,6 +45,17 @@ public static class Program
 				Console.WriteLine("bad command: " + line);
 				continue;
 			}
+			Frame();
+		}
+	}
+
+	// A frame that loads a level is followed by the new level's first frame, so input comes once
+	// its screen is up, after the Start of what was loaded.
+	static void Frame()
+	{
+		for (int loaded = -1; loaded != Engine.levelsLoaded; )
+		{
+			loaded = Engine.levelsLoaded;
 			Engine.Frame();
 		}
 	}
@@ -63,15 +77,27 @@ public static class Program
 		if (go) set(go.transform, new Vector3(f(1), f(2), f(3)));
 	}
 
+	static string panels = string.Empty;
+
+	// The panels as the camera draws them: after LateUpdate, before OnGUI.
+	static string Panels()
+	{
+		string lines = string.Empty;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+			if (t.name.EndsWith("Panel")) lines += "panel " + t.name + " at x " + t.position.x.ToString(CultureInfo.InvariantCulture) + "\n";
+		return lines;
+	}
+
 	static void Screen()
 	{
 		Console.WriteLine("== level " + Application.loadedLevel + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + (Time.timeScale == 0 ? " (paused)" : ""));
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
-			if (t.name.EndsWith("Panel")) Console.WriteLine("panel " + t.name);
+		Console.Write(panels);
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 			Console.WriteLine("  label " + label.name + ": " + label.text.Replace("\n", " "));
 		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(UISprite)))
 			Console.WriteLine("  sprite " + sprite.name + ": " + sprite.spriteName);
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+			if (source.isPlaying && source.loop) Console.WriteLine("  sound " + source.name + ": " + source.clip);
 		foreach (GUI.Drawn drawn in GUI.drawn) Console.WriteLine("gui " + drawn);
 	}
 }

@@ -36,6 +36,7 @@ public class DrivingTests : GameTest
 		Assert.Equal(1.5f, car.throttle);
 		Assert.Equal(1, car.steer);
 		Find("Accel").SendMessage("OnPress", false);
+		Find("TurnRight").SendMessage("OnPress", false);
 		Find("Decel").SendMessage("OnPress", true);
 		car.rigidbody.velocity = new Vector3(0, 0, 20);
 		Engine.Run(1);
@@ -46,8 +47,21 @@ public class DrivingTests : GameTest
 		Engine.Run(0.04f);
 		Assert.True(car.braking);
 		Assert.True(Player.transform.FindChild("BrakeLight").renderer.enabled);
+		Input.Release(KeyCode.DownArrow);
+		car.rigidbody.velocity = new Vector3(0, 0, 0.2f);
+		Engine.Run(0.1f);
+		Find("Decel").SendMessage("OnPress", false);
+		Engine.Run(0.1f);
+		Assert.True(car.throttle == 0 && car.steer == 0 && !car.braking);
+		Find("Accel").SendMessage("OnPress", true);
+		Engine.Run(0.1f);
+		Find("Accel").SendMessage("OnPress", false);
+		Assert.True(car.rearWheels[0].motorTorque > 0);
 		car.rigidbody.velocity = Vector3.zero;
 		Vector3 at = Player.transform.position;
+		Engine.Build(() => Levels.Pedestrian("Walker", null, at.x, at.z + 1)); // a character controller sends no collision
+		Engine.Run(0.1f);
+		Assert.DoesNotContain(Player.GetComponents<AudioSource>(), a => a.lastPlayed && a.lastPlayed.name == "crash");
 		Engine.Build(() => Levels.Add<Rigidbody>(Levels.Box(Levels.Obj("Truck", null, at.x, 0, at.z + 6), 2, 2, 2, false).gameObject).velocity = new Vector3(0, 0, -10));
 		Engine.Run(0.5f);
 		Assert.Equal(99, Player.GetComponent<PlayerControls>().damagePercentage);
@@ -80,14 +94,9 @@ public class DrivingTests : GameTest
 	[Fact]
 	public void EngineSoundFollowsGearAndThrottleWithReverseBeepAndHorn()
 	{
-		GameObject car = Build(() =>
-		{
-			GameObject go = Levels.Car("Car", "Player", 0, 0);
-			go.GetComponent<SoundController>().horn = Levels.Clip("horn");
-			go.GetComponent<SoundController>().reverse = Levels.Clip("beep");
-			return go;
-		});
-		AudioSource idle = Source(car, "idle"), engine = Source(car, "engine"), horn = Source(car, "horn"), beep = Source(car, "beep");
+		Begin();
+		GameObject car = Player;
+		AudioSource idle = Source(car, "idle"), engine = Source(car, "engine"), horn = Source(car, "horn"), beep = Source(car, "reverse");
 		Engine.Frame();
 		Assert.True(idle.isPlaying);
 		Assert.False(engine.isPlaying);
@@ -145,9 +154,22 @@ public class DrivingTests : GameTest
 		Assert.Equal(2, Spawned("AI", "AI Car"));
 		Engine.Run(3.1f);
 		Assert.Equal(2, Spawned("AI", "AI Car"));
+		Assert.All(GameObject.FindGameObjectsWithTag("AI"), car => Assert.Equal(0.25f, car.transform.position.y, 2));
 		Drive(0, 500);
 		Engine.Run(9.2f); // several passes of the far-car check
 		Assert.Equal(0, Spawned("AI", "AI Car"));
+	}
+
+	[Fact]
+	public void TrafficKeepsComingWhereTheCabGoes()
+	{
+		Begin();
+		VehicleManager manager = Find<VehicleManager>("VehicleManager");
+		Engine.Run(20);
+		foreach (object car in manager.GetAllVehicles()) Assert.True((GameObject)car);
+		Drive(0, 0, 90);
+		Engine.Run(5);
+		Assert.NotEqual(0, Spawned("AI", "AI Car"));
 	}
 
 	[Theory]
@@ -279,6 +301,7 @@ public class DrivingTests : GameTest
 		Drive(0, -400);
 		Engine.Run(20);
 		Assert.Equal(0, Spawned("Pedestrian", "Pedestrian"));
+		Assert.True(Find("Passenger"));
 	}
 
 	[Theory]
@@ -310,7 +333,7 @@ public class DrivingTests : GameTest
 		{
 			path = Levels.Path("CivilianWaypoint", false, new Vector3(0, 0, 0), new Vector3(0, 0, 4), new Vector3(0, 0, 8));
 			foreach (GameObject wp in path) wp.GetComponent<Waypoint>().range = 1;
-			walker = Levels.Pedestrian("Walker", null, 0.5f, 4).GetComponent<PedestrianAI>();
+			walker = Levels.Pedestrian("Walker", null, 0, 4).GetComponent<PedestrianAI>();
 		});
 		Engine.Run(0.1f);
 		Transform end = walker.target, other = end == path[0].transform ? path[2].transform : path[0].transform;
@@ -319,5 +342,8 @@ public class DrivingTests : GameTest
 		Assert.Same(path[1].transform, walker.target);
 		Engine.Run(3);
 		Assert.Same(other, walker.target);
+		float away = Vector3.Distance(other.position, walker.transform.position);
+		Engine.Run(0.5f);
+		Assert.True(Vector3.Distance(other.position, walker.transform.position) < away);
 	}
 }

@@ -167,6 +167,9 @@ public class MissionEndTests : GameTest
 		Click("MenuBut");
 		Click("PauseMainMenuBut");
 		Assert.Equal(0, Application.loadedLevel);
+		Engine.Frame();
+		Load(1, 2);
+		Assert.True(Paused());
 	}
 
 	[Theory]

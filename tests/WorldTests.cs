@@ -111,7 +111,7 @@ public class WorldTests : GameTest
 		Assert.Null(ev.spawnedVehicle);
 		Drive(0, 70);
 		GameObject car = ev.spawnedVehicle;
-		Assert.Equal(new Vector3(-25, -1.75f, 70), car.transform.position);
+		Assert.Equal(new Vector3(-25, 0.25f, 70), car.transform.position);
 		Assert.Equal(-40, car.rigidbody.velocity.x, 1);
 		Assert.Same(Find("VehicleWaypoint3"), car.GetComponent<VehicleAI>().waypoint);
 		Assert.Same(ev.transform, car.transform.parent);

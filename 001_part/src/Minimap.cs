@@ -6,42 +6,37 @@ using UnityEngine;
 /// </summary>
 [AddComponentMenu("Harbor Forge/Gamelogic/Minimap")]
 [System.Serializable]
-public class Minimap : MonoBehaviour
-{
+public class Minimap : MonoBehaviour {
+
 	// Indexed by Global.MINIMAP_ICON_GREEN, MINIMAP_ICON_RED and MINIMAP_ICON_FLAG.
-	public Texture2D[] icons;
-	public float iconSize = 16;
+	public		Texture2D[] icons;
+	public		float iconSize = 16;
 	
-	private Dictionary<GameObject, int> markedObjects = new Dictionary<GameObject, int>();
-	private Camera minimapCamera;
+	private 	Dictionary<GameObject, int> markedObjects = new Dictionary<GameObject, int>();
+	private 	Camera minimapCamera;
 	
-	void Awake()
-	{
+	public virtual void Awake (){
 		Global.SetMinimap(this);
 		minimapCamera = GetComponent(typeof(Camera)) as Camera;
 	}
 	
-	void OnDestroy()
-	{
+	public virtual void OnDestroy (){
 		if (Global.GetMinimap() == this)
 			Global.SetMinimap(null);
 	}
 	
-	public virtual void AddGameObject(GameObject go, int icon)
-	{
+	public virtual void AddGameObject (GameObject go, int icon){
 		markedObjects[go] = icon;
 	}
 	
-	public virtual void RemoveGameObject(GameObject go)
-	{
+	public virtual void RemoveGameObject (GameObject go){
 		markedObjects.Remove(go);
 	}
 	
-	void OnGUI()
-	{
+	public virtual void OnGUI (){
 		if (!minimapCamera.enabled)
 			return;
-		foreach (KeyValuePair<GameObject, int> marked in markedObjects) {
+		foreach (KeyValuePair<GameObject, int> marked in markedObjects){
 			if (!marked.Key)
 				continue;
 			Vector3 point = minimapCamera.WorldToScreenPoint(marked.Key.transform.position);

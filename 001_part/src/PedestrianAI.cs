@@ -95,9 +95,9 @@ public class PedestrianAI : MonoBehaviour
         // Turns gradually, about ten times the frame time per frame, toward the flattened
         // direction.
         lookDirection = Vector3.Lerp( gameObject.transform.forward, diffAngle.normalized, Time.deltaTime * 10 );
-        // If forward and the target direction nearly cancel (a U-turn), the blend is near zero, so
-        // snap straight to the target.
-        if (lookDirection.magnitude < 0.05f)
+        // If forward and the target direction nearly cancel (a U-turn), the blend would keep the
+        // old heading, so snap straight to the target.
+        if ((gameObject.transform.forward + diffAngle.normalized).magnitude < 0.1f)
             lookDirection = diffAngle.normalized;
         gameObject.transform.LookAt( gameObject.transform.position + lookDirection );
     }

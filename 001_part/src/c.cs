@@ -127,8 +127,9 @@ public class c : MonoBehaviour
 			clickAS.clip = clickSound;
 			clickAS.dopplerLevel = (float)0;
 		}
-		// The menu runs at normal speed whatever time scale the previous scene left behind.
+		// The menu runs at normal speed and unpaused whatever the previous scene left behind.
 		Time.timeScale = 1f;
+		Global.gamePaused = false;
 		FadeIn();
 		LoadData();
 	}

@@ -18,6 +18,12 @@ namespace UnityEngine
 		static int building;
 		internal static int pendingLevel = -1;
 
+		/// <summary>Called where the camera draws the scene: after LateUpdate, before OnGUI.</summary>
+		public static Action Render;
+
+		/// <summary>How many levels were loaded since the program started.</summary>
+		public static int levelsLoaded;
+
 		/// <summary>The host's builders, one for each level index, run by Application.LoadLevel.</summary>
 		public static readonly Dictionary<int, Action> Levels = new Dictionary<int, Action>();
 
@@ -80,9 +86,8 @@ namespace UnityEngine
 			return all;
 		}
 
-		internal static object Call(Component c, string method, object arg = null)
+		static (MethodInfo, bool) Method(Type type, string method)
 		{
-			Type type = c.GetType();
 			if (!methods.TryGetValue((type, method), out var found))
 			{
 				MethodInfo m = null;
@@ -91,6 +96,12 @@ namespace UnityEngine
 						if (mi.Name == method && mi.GetParameters().Length <= 1) { m = mi; break; }
 				methods[(type, method)] = found = (m, m != null && m.GetParameters().Length == 1);
 			}
+			return found;
+		}
+
+		internal static object Call(Component c, string method, object arg = null)
+		{
+			var found = Method(c.GetType(), method);
 			if (found.Item1 == null) return null;
 			try { return found.Item1.Invoke(c, found.Item2 ? new[] { arg } : null); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); return null; }
@@ -109,7 +120,7 @@ namespace UnityEngine
 		static void Send(string method, object arg = null)
 		{
 			foreach (MonoBehaviour mb in Live())
-				if (mb && mb.enabled && mb.go.activeInHierarchy)
+				if (mb && mb.enabled && mb.go.activeInHierarchy && Method(mb.GetType(), method).Item1 != null)
 				{
 					if (method != "OnApplicationFocus") Ready(mb);
 					if (method == "OnGUI") GUI.BeginCall();
@@ -117,7 +128,7 @@ namespace UnityEngine
 				}
 		}
 
-		// Start comes before a behaviour's first Update, FixedUpdate, LateUpdate or OnGUI.
+		// Start comes before a behaviour's first Update, FixedUpdate, LateUpdate or OnGUI that it has.
 		static void Ready(MonoBehaviour mb)
 		{
 			if (mb.started) return;
@@ -149,6 +160,7 @@ namespace UnityEngine
 			Send("Update");
 			RunRoutines();
 			Send("LateUpdate");
+			Render?.Invoke();
 			GUI.BeginFrame();
 			Send("OnGUI");
 			GUI.EndFrame();
@@ -207,6 +219,7 @@ namespace UnityEngine
 				if (g && g.transform.parent == null && !g.keep)
 					foreach (GameObject h in Hierarchy(g)) DestroyNow(h);
 			Application.loadedLevel = level;
+			levelsLoaded++;
 			if (Levels.TryGetValue(level, out Action builder)) Build(builder);
 		}
 

@@ -142,7 +142,8 @@ namespace UnityEngine
 				Tell(a, msg, b);
 				Tell(b, msg, a);
 			}
-			else if (enter)
+			// A character controller's own moves send no collision messages.
+			else if (enter && !(a is CharacterController) && !(b is CharacterController))
 			{
 				Vector3 va = a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector3.zero;
 				Vector3 vb = b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector3.zero;
