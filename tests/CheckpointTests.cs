@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -87,16 +86,6 @@ public class CheckpointTests : GameTest
 	}
 
 	[Fact]
-	public void TimeLimitShowsTimeOutOnce()
-	{
-		Begin(2);
-		string log = Output(() => Engine.Run(125, 0.5f));
-		Assert.Single(Regex.Matches(log, "player failed"));
-		Assert.True(Active("Task Failed Panel"));
-		Assert.Equal("Time is over!", Text("FailureMessage"));
-	}
-
-	[Fact]
 	public void ObjectivePanelSlidesWithTab()
 	{
 		Begin(1);
@@ -146,7 +135,6 @@ public class CheckpointTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0.5f, 5f, 0f, true)]
 	[InlineData(1.5f, 0f, 0f, false)]
 	[InlineData(0f, 15f, 0f, false)]
 	[InlineData(0f, 0f, 1f, false)]

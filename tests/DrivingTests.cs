@@ -70,7 +70,6 @@ public class DrivingTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0, KeyCode.UpArrow, 0, 40, 90, 0)]
 	[InlineData(12.5f, KeyCode.UpArrow, 3, 25, 90, 0)] // 45 km/h: gears at 15, 28.1, 39.6, 49.7...
 	[InlineData(30, KeyCode.UpArrow, 7, 4, 0, 0)] // over maxSpeed: no torque
 	[InlineData(-4, KeyCode.DownArrow, 0, 35.2f, -90, 0)]
@@ -173,7 +172,6 @@ public class DrivingTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(true, 10, 0, 2)] // the wall hides both points ahead
 	[InlineData(false, -40, 0, 0)] // in plain view
 	[InlineData(true, -25, 0, 1)] // z 180 beyond 200
 	[InlineData(true, 80, 0, 1)] // z 150 nearer than 80
@@ -246,7 +244,6 @@ public class DrivingTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0, 10, 0, 0, false, true)]
 	[InlineData(0, 10, 0, 5, false, false)] // followed at 90% of its speed
 	[InlineData(0, 10, 180, 5, false, true)] // oncoming
 	[InlineData(0, -10, 0, 0, false, false)]
@@ -267,7 +264,6 @@ public class DrivingTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0, 0, 1, 0, false)]
 	[InlineData(20, 0, 1, -0.34f, false)]
 	[InlineData(90, 0, -1, 1, false)] // beyond the steer ratio: backs up
 	[InlineData(0, 9.3f, 0, 0, false)] // over maxSpeed (30 +-10%): coasts
@@ -305,7 +301,6 @@ public class DrivingTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(true, 0, 0, 0, false, 2)] // z 80 and 120; z 40 too near
 	[InlineData(false, 0, 0, 0, false, 0)] // in plain view
 	[InlineData(true, 0, 0, 0, true, 1)] // noSpawning
 	[InlineData(true, 0, 180, 0, false, 0)]

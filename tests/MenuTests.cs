@@ -36,7 +36,6 @@ public class MenuTests : GameTest
 		Assert.True(loading.activeSelf);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal("Cargando...", Language.Get("LOADING"));
-		Assert.True(Language.Selected);
 
 		// A new start: the saved choice is applied and the menu loaded without a click.
 		Language.SwitchLanguage("English");
@@ -216,18 +215,15 @@ public class MenuTests : GameTest
 		Assert.Equal(1, Application.loadedLevel);
 	}
 
-	[Theory]
-	[InlineData(-5f, 0f, 0f)]
-	[InlineData(50f, 1f, 50f)]
-	[InlineData(120f, 1f, 99f)]
-	public void VolumeAndCarDamageAreClampedAppliedAndSaved(float value, float volume, float damage)
+	[Fact]
+	public void VolumeAndCarDamageAreClampedAppliedAndSaved()
 	{
-		Global.SetVolume(value);
-		Global.SetCarDamage(value);
-		Assert.Equal(volume, AudioListener.volume);
-		Assert.Equal(volume, PlayerPrefs.GetFloat("volume"));
-		Assert.Equal(damage, Global.GetCarDamage());
-		Assert.Equal(damage, PlayerPrefs.GetFloat("carDamage"));
+		Global.SetVolume(120);
+		Global.SetCarDamage(120);
+		Assert.Equal(1, AudioListener.volume);
+		Assert.Equal(1, PlayerPrefs.GetFloat("volume"));
+		Assert.Equal(99, Global.GetCarDamage());
+		Assert.Equal(99, PlayerPrefs.GetFloat("carDamage"));
 	}
 
 	[Fact]

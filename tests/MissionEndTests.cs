@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -206,7 +207,7 @@ public class MissionEndTests : GameTest
 			Engine.Frame();
 			Engine.Frame();
 		});
-		Assert.Contains("Analytics heat map: player failed at", log);
+		Assert.Single(Regex.Matches(log, "Analytics heat map: player failed at"));
 		Assert.True(Find("Task Failed Panel").activeSelf);
 		Assert.Equal(message, Text("FailureMessage"));
 		Assert.Contains(Find("Camera_Player").GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "objective_failed");

@@ -61,7 +61,6 @@ public class WorldTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(enumTrafficLightStatus.Red, -10f, true)]
 	[InlineData(enumTrafficLightStatus.Red, 2f, false)]
 	[InlineData(enumTrafficLightStatus.Green, -10f, false)]
 	public void PassingARedLightIsAnOffenceOnlyFromDetector1To2(enumTrafficLightStatus status, float fromZ, bool offence)

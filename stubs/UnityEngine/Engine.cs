@@ -142,7 +142,6 @@ namespace UnityEngine
 		/// <summary>Runs one frame of dt seconds (scaled by Time.timeScale).</summary>
 		public static void Frame(float dt = 0.02f)
 		{
-			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
@@ -270,7 +269,7 @@ namespace UnityEngine
 			List<GameObject> sources = Hierarchy(source);
 			foreach (GameObject g in sources)
 			{
-				GameObject copy = new GameObject(g == source ? g.name + "(Clone)" : g.name, true) { tag = g.tag, layer = g.layer, self = g.self };
+				GameObject copy = new GameObject(g == source ? g.name + "(Clone)" : g.name, true) { tag = g.tag, self = g.self };
 				map[g] = copy;
 				foreach (Component c in g.components)
 				{

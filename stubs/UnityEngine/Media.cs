@@ -2,7 +2,6 @@
 // animations, texts and textures keep the settings the scripts give them and what they read back.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -87,14 +86,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		/// <summary>Reads the size from a PNG file's header; the pixels are not kept.</summary>
-		internal static Texture2D FromPng(string file, string name)
-		{
-			byte[] h = new byte[24];
-			using (FileStream s = File.OpenRead(file)) s.ReadExactly(h, 0, 24);
-			int w = h[16] << 24 | h[17] << 16 | h[18] << 8 | h[19], ht = h[20] << 24 | h[21] << 16 | h[22] << 8 | h[23];
-			return new Texture2D(w, ht) { name = name };
-		}
 	}
 
 	public class GUIText : Behaviour

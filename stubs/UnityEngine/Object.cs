@@ -25,7 +25,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static void Destroy(Object o) { Engine.Destroy(o); }
 		public static Object[] FindObjectsOfType(Type type)
@@ -47,9 +46,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool self = true, keep, inScene;
 		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -103,11 +100,7 @@ namespace UnityEngine
 				if (c is MonoBehaviour) Engine.Call(c, method, value);
 		}
 
-		public static GameObject Find(string name)
-		{
-			if (name.Contains("/")) return null;
-			return Engine.scene.Find(g => g && g.name == name && g.activeInHierarchy);
-		}
+		public static GameObject Find(string name) { return Engine.scene.Find(g => g && g.name == name && g.activeInHierarchy); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Engine.scene.Find(g => g && g.tag == tag && g.activeInHierarchy); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.scene.FindAll(g => g && g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
@@ -117,8 +110,8 @@ namespace UnityEngine
 		internal GameObject go;
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public new string name { get { return go.name; } set { go.name = value; } }
+		public string tag { get { return go.tag; } }
+		public new string name { get { return go.name; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Collider collider { get { return go.collider; } }
 		public Renderer renderer { get { return go.renderer; } }
@@ -152,15 +145,12 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal List<Transform> children = new List<Transform>();
 		Transform parentT;
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
 
 		public Transform parent
 		{
@@ -175,8 +165,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 position
@@ -189,28 +177,18 @@ namespace UnityEngine
 			get { return parentT == null ? localRotation : parentT.rotation * localRotation; }
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * p; }
 		public Vector3 InverseTransformPoint(Vector3 p) { return Quaternion.Inverse(rotation) * (p - position); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (string part in path.Split('/'))
-			{
-				t = t.children.Find(c => c.go.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-		public Transform FindChild(string path) { return Find(path); }
+		public Transform Find(string name) { return children.Find(c => c.go.name == name); }
+		public Transform FindChild(string name) { return Find(name); }
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 point)
@@ -218,7 +196,7 @@ namespace UnityEngine
 			Vector3 d = point - position;
 			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
-		public void Translate(Vector3 v, Space space = Space.Self) { position += space == Space.Self ? rotation * v : v; }
+		public void Translate(Vector3 v) { position += rotation * v; }
 		public void Rotate(float x, float y, float z) { rotation = rotation * Quaternion.Euler(x, y, z); }
 
 		internal override void Cloned() { children = new List<Transform>(); parentT = null; }

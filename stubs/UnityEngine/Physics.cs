@@ -70,16 +70,11 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
-		public float mass = 1;
-		public bool isKinematic;
 	}
 
 	public class Collision
 	{
-		public Collider collider;
 		public Vector3 relativeVelocity;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct RaycastHit
@@ -87,7 +82,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics
@@ -111,7 +105,7 @@ namespace UnityEngine
 			foreach (GameObject g in Engine.scene.ToArray())
 			{
 				Rigidbody rb = g ? g.rigidbody : null;
-				if (rb && g.activeInHierarchy && !rb.isKinematic) g.transform.position += rb.velocity * dt;
+				if (rb && g.activeInHierarchy) g.transform.position += rb.velocity * dt;
 			}
 			List<Collider> all = All();
 			Bounds[] box = all.ConvertAll(c => c.bounds).ToArray();
@@ -147,8 +141,8 @@ namespace UnityEngine
 			{
 				Vector3 va = a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector3.zero;
 				Vector3 vb = b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector3.zero;
-				Tell(a, "OnCollisionEnter", new Collision { collider = b, relativeVelocity = vb - va });
-				Tell(b, "OnCollisionEnter", new Collision { collider = a, relativeVelocity = va - vb });
+				Tell(a, "OnCollisionEnter", new Collision { relativeVelocity = vb - va });
+				Tell(b, "OnCollisionEnter", new Collision { relativeVelocity = va - vb });
 			}
 		}
 

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, fixedTime, deltaTime, unscaledDeltaTime;
+		public static float time, fixedTime, deltaTime;
 		public static float fixedDeltaTime = 0.02f, timeScale = 1;
 		public static int frameCount;
 	}
@@ -79,7 +79,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return All().ContainsKey(key); }
-		public static void DeleteAll() { All().Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value.Replace("\n", " ")); }
@@ -132,26 +131,15 @@ namespace UnityEngine
 		public static void Log(object message) { if (enabled) Console.WriteLine(message); }
 	}
 
-	public class TextAsset : Object
-	{
-		public string text;
-	}
-
 	public static class Resources
 	{
 		/// <summary>The game's Resources folder, copied beside the program by the build.</summary>
 		public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
+		/// <summary>A texture named by its path when the folder holds its PNG file; its pixels are not read.</summary>
 		public static Object Load(string path)
 		{
-			string dir = Path.GetDirectoryName(Path.Combine(folder, path));
-			if (!Directory.Exists(dir)) return null;
-			foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
-			{
-				if (file.EndsWith(".png")) return Texture2D.FromPng(file, path);
-				return new TextAsset { name = path, text = File.ReadAllText(file) };
-			}
-			return null;
+			return File.Exists(Path.Combine(folder, path + ".png")) ? new Texture2D(0, 0) { name = path } : null;
 		}
 	}
 }
