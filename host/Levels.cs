@@ -58,10 +58,7 @@ public static class Levels
 		menu.newSkin = Skin();
 		menu.clickSound = Clip("click");
 		menu.loadingBackground = Tex("loading_bg", 512, 128);
-		menu.loadingTexture = Tex("loading");
-		menu.buttonMainMenuBG = Tex("button_bg");
 		menu.subMenuBackground = Tex("submenu_bg", 512, 256);
-		menu.adBorder = Tex("ad_border");
 		menu.fadeOutTexture = Tex("fade");
 		Add<Global>(Obj("Global"));
 		Add<IAS>(Obj("IAS"));

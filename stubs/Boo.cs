@@ -22,7 +22,6 @@ namespace UnityScript.Lang
 	public class Array : IEnumerable
 	{
 		readonly List<object> items = new List<object>();
-		public Array() { }
 		public static implicit operator Array(System.Array builtin)
 		{
 			Array a = new Array();

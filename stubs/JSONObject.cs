@@ -14,7 +14,6 @@ public class JSONObject
 
 	public JSONObject(Type t) { type = t; }
 	public JSONObject(float f) { type = Type.NUMBER; n = f; }
-	public JSONObject(bool v) { type = Type.BOOL; b = v; }
 
 	public JSONObject GetField(string name)
 	{
@@ -29,7 +28,6 @@ public class JSONObject
 		list.Add(obj);
 	}
 	public void AddField(string name, float val) { AddField(name, new JSONObject(val)); }
-	public void AddField(string name, bool val) { AddField(name, new JSONObject(val)); }
 
 	public void SetField(string name, JSONObject obj)
 	{

@@ -74,9 +74,7 @@ namespace UnityEngine
 		public static void EndGroup() { }
 		public static void Box(Rect r, string text) { Draw("Box", new GUIContent(text), null); }
 		public static void Box(Rect r, string text, GUIStyle style) { Draw("Box", new GUIContent(text), style); }
-		public static void Label(Rect r, string text) { Draw("Label", new GUIContent(text), null); }
 		public static void Label(Rect r, string text, GUIStyle style) { Draw("Label", new GUIContent(text), style); }
-		public static bool Button(Rect r, string text) { return Draw("Button", new GUIContent(text), null); }
 		public static bool Button(Rect r, Texture image) { return Draw("Button", new GUIContent(image), null); }
 		public static void DrawTexture(Rect r, Texture image) { Draw("Texture", new GUIContent(image), null); }
 		public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend) { DrawTexture(r, image); }

@@ -64,7 +64,6 @@ namespace UnityEngine
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		/// <summary>The state last played, until Stop.</summary>
 		public string playing;
-		public bool isPlaying { get { return playing != null; } }
 		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { name = newName }; }
 		public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
 		public bool Play(string name) { if (!states.ContainsKey(name)) return false; playing = name; return true; }
