@@ -222,12 +222,13 @@ namespace UnityEngine
 			if (Levels.TryGetValue(level, out Action builder)) Build(builder);
 		}
 
-		/// <summary>Empties the scene, as a new start of the program (kept objects and coroutines too).</summary>
+		/// <summary>Empties the scene, as a new start of the program (kept objects, coroutines and the host's Render hook too).</summary>
 		public static void Reset()
 		{
 			foreach (GameObject g in scene.ToArray()) DestroyNow(g);
 			scene.Clear(); doomed.Clear(); awaiting.Clear(); routines.Clear();
 			pendingLevel = -1;
+			Render = null;
 			Time.time = Time.fixedTime = 0; Time.timeScale = 1; Time.frameCount = 0;
 			Input.Reset();
 			GUI.Reset();
