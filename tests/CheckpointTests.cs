@@ -57,6 +57,9 @@ public class CheckpointTests : GameTest
 		Assert.Equal("Park the cab exactly on the marker.", Text("ObjectiveLabel"));
 		Assert.True(Active("Objective Complete Panel"));
 		Assert.Equal(1, Icons("minimap_flag"));
+		Engine.Run(4.1f);
+		Assert.False(Active("Checkpoint Panel"));
+		Assert.False(Active("Objective Complete Panel"));
 		Drive(20, 120, 90);
 		Engine.Frame();
 		Assert.True(Active("Level Complete New Panel"));

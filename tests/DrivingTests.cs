@@ -136,6 +136,10 @@ public class DrivingTests : GameTest
 		Click("CameraButton");
 		Engine.Run(3);
 		Near(new Vector3(20, 11.5f, 0), cam.position);
+		// A wall just short of the raised spot, farther than distance along the ray.
+		Engine.Build(() => Levels.Box(Levels.Obj("Wall", null, 19.5f, 0, 0), 2, 40, 10, false));
+		Engine.Frame();
+		Near(new Vector3(18.5f, 10.75f, 0), cam.position);
 		Engine.Build(() => Levels.Box(Levels.Obj("Wall", null, 10, 0, 0), 2, 40, 10, false));
 		Engine.Frame();
 		Near(new Vector3(9, 6, 0), cam.position);
@@ -155,7 +159,7 @@ public class DrivingTests : GameTest
 		Assert.Equal(2, Spawned("AI", "AI Car"));
 		Assert.All(GameObject.FindGameObjectsWithTag("AI"), car => Assert.Equal(0.25f, car.transform.position.y, 2));
 		Drive(0, 500);
-		Engine.Run(9.2f); // several passes of the far-car check
+		Engine.Run(3.1f); // one pass of the far-car check removes both
 		Assert.Equal(0, Spawned("AI", "AI Car"));
 	}
 
@@ -203,6 +207,12 @@ public class DrivingTests : GameTest
 		Engine.Frame();
 		Assert.True(a);
 		Assert.False(b);
+		// Two cars in range next to each other in the list both go.
+		GameObject c = Build(() => Levels.Car("C", "AI", -100, 60)), d = Build(() => Levels.Car("D", "AI", -100, 62));
+		Engine.Frame();
+		manager.RemoveVehiclesInRange(new Vector3(-100, 0, 61), 5);
+		Engine.Frame();
+		Assert.False(c || d);
 		manager.RemoveVehicle(a);
 		Engine.Frame();
 		Assert.False(a);
@@ -250,17 +260,38 @@ public class DrivingTests : GameTest
 	[InlineData(0, 25, 0, 0, false, false)] // out of range
 	[InlineData(4, 10, 0, 0, true, false)] // clearance: its width when aligned
 	[InlineData(4, 10, 90, 0, true, true)] // its length when side-on
-	public void PathIsBlockedByCarsStoppedOrComingOnIt(float x, float z, float turn, float speed, bool ai, bool blocked)
+	[InlineData(0, 10, 0, 5, true, false)] // still followed after the cab beside the path
+	[InlineData(5, 7, 90, 0, true, true, 240)] // beside a short leg, 5 from it
+	public void PathIsBlockedByCarsStoppedOrComingOnIt(float x, float z, float turn, float speed, bool ai, bool blocked, float at = 100)
 	{
 		Begin();
-		VehicleAI car = Build(() => Levels.Car("AI", "AI", 10, 100)).GetComponent<VehicleAI>();
+		VehicleAI car = Build(() => Levels.Car("AI", "AI", 10, at)).GetComponent<VehicleAI>();
 		GameObject other = ai ? Build(() => Levels.Car("Other", "AI", 0, 0)) : Player;
-		other.transform.position = new Vector3(10 + x, 0, 100 + z);
+		// Beside another car, the cab waits off the path, after that car in the manager's list.
+		if (ai) Player.transform.position = new Vector3(16, 0, at);
+		other.transform.position = new Vector3(10 + x, 0, at + z);
 		other.transform.rotation = Quaternion.Euler(0, turn, 0);
 		other.rigidbody.velocity = other.transform.forward * speed;
 		Engine.Run(0.3f);
 		Assert.Equal(blocked ? enumVehicleAIStatus.PathBlocked : enumVehicleAIStatus.Moving, car.status);
 		if (speed > 0 && !blocked) Assert.Equal(16.2f, car.maxSpeed, 1);
+	}
+
+	[Fact]
+	public void PathCheckSkipsAMissingNextLinkAndKeepsTheLegsHeading()
+	{
+		Begin();
+		VehicleAI car = Build(() => Levels.Car("AI", "AI", 10, 100)).GetComponent<VehicleAI>();
+		GameObject[] corner = null;
+		Engine.Build(() => corner = Levels.Path("Corner", false, new Vector3(10, 0, 115), new Vector3(20, 0, 115)));
+		car.waypoint = corner[0];
+		corner[0].GetComponent<Waypoint>().nextWaypoints = new[] { null, corner[1] };
+		// The first car is checked against the leg round the corner, the second, aligned 3 beside
+		// this leg, clears it by its width.
+		Build(() => Levels.Car("Across", "AI", 3, 108));
+		Build(() => Levels.Car("Beside", "AI", 13, 108));
+		Engine.Run(0.3f);
+		Assert.Equal(enumVehicleAIStatus.Moving, car.status);
 	}
 
 	[Theory]
@@ -295,7 +326,7 @@ public class DrivingTests : GameTest
 		Assert.Equal(2.2f, Vector3.Distance(from, walkers[0].transform.position), 1);
 		Assert.True(walkers[0].isMoving && walkers[0].animation.IsPlaying("walk"));
 		Drive(0, -400);
-		Engine.Run(20);
+		Engine.Run(10); // one pass of the far check removes both
 		Assert.Equal(0, Spawned("Pedestrian", "Pedestrian"));
 		Assert.True(Find("Passenger"));
 	}

@@ -44,6 +44,13 @@ public class MenuTests : GameTest
 		Engine.Frame();
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal("Spanish", Language.CurrentLanguage());
+
+		// So it is where the level has no loading screen.
+		Language.Selected = false;
+		Load(0);
+		Find<LangGIU>("LangGIU").loadingScreen = null;
+		Engine.Frame();
+		Assert.Equal(0, Application.loadedLevel);
 	}
 
 	[Fact]

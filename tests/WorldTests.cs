@@ -108,7 +108,11 @@ public class WorldTests : GameTest
 		Begin();
 		SpecialCarEvent ev = Find<SpecialCarEvent>("SpecialCarEvent");
 		Assert.Null(ev.spawnedVehicle);
+		ev.isEnabled = false; // as Start leaves it in most runs
 		Drive(0, 70);
+		Assert.Null(ev.spawnedVehicle);
+		ev.isEnabled = true;
+		Engine.Frame();
 		GameObject car = ev.spawnedVehicle;
 		Assert.Equal(new Vector3(-25, 0.25f, 70), car.transform.position);
 		Assert.Equal(-40, car.rigidbody.velocity.x, 1);

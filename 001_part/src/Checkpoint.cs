@@ -241,8 +241,9 @@ public class Checkpoint : UnityEngine.MonoBehaviour
       }
       else if (((Passengers) this.vehicle.GetComponent(typeof(Passengers))).animFinished)
       {
-        // This yield returns control to Update's caller. Later frames re-enter this method through
-        // new coroutines while the flags are still unset.
+        // The checkpoint stops being active before the wait, so Update starts no further drop-off
+        // coroutines while this one waits.
+        this.isActive = false;
         yield return (object) new UnityEngine.WaitForSeconds(1f);
         this.reached = true;
         this.isActive = false;

@@ -356,8 +356,16 @@ public virtual void PanelInitialise()
 		
 		
 		//hide any in game notifications when they should dissapear
-		if(showObjComplete == true && objCompleteTimer < Time.fixedTime) NGUITools.SetActive(objectiveCompletePanel,false);
-		if(showCheckpointReached == true && checkpointReachedTimer < Time.fixedTime) NGUITools.SetActive(checkpointPanel,false);
+		if(showObjComplete == true && objCompleteTimer < Time.fixedTime)
+		{
+			showObjComplete = false;
+			NGUITools.SetActive(objectiveCompletePanel,false);
+		}
+		if(showCheckpointReached == true && checkpointReachedTimer < Time.fixedTime)
+		{
+			showCheckpointReached = false;
+			NGUITools.SetActive(checkpointPanel,false);
+		}
 		
 		//perform the objective and next objective panel pop animations while  displaying them
 		if(showObjective || showNextObjective)
@@ -545,7 +553,9 @@ public virtual void PanelInitialise()
 		// assuming PauseGame stops time.
 		if(activeObjective && activeObjective.hasTimeLimit) timeTxt.text = ConvertToTimeString(activeObjective.timer - Time.fixedTime);
 		
-		tempTime += Time.deltaTime;
+		// OnGUI runs for layout, input and repaint events, so the time is counted on the repaint
+		// pass alone, once a frame.
+		if(Event.current.type == EventType.Repaint) tempTime += Time.deltaTime;
 		
 	}
 	

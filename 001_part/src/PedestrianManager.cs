@@ -142,17 +142,20 @@ public class PedestrianManager : UnityEngine.MonoBehaviour {
 	
 	public virtual void RemoveFarPedestrians() {
 		int count = 0;
-		// i and count always hold the same value; after RemoveAt the next element shifts into the
-		// current slot and is not checked until the next pass.
+		// i and count always hold the same value.
 		for (int i = 0; i < pedestrians.length; i++) {
 			UnityEngine.GameObject p = (UnityEngine.GameObject)pedestrians[i];
 			if (!((bool)p)) {
+				count++;
 				continue;
 			}
 			float dist = UnityEngine.Vector3.Distance(UnityEngine.Camera.main.transform.position, p.transform.position);
 			if (dist > despawnDistance) {
 				UnityEngine.Object.Destroy((UnityEngine.Object)pedestrians[count]);
 				pedestrians.RemoveAt(count);
+				// The next entry moves into this slot, so it is checked next.
+				count--;
+				i--;
 			}
 			count++;
 		}

@@ -300,8 +300,11 @@ public class SoundController : MonoBehaviour
 			hornAS.Stop();
 		}
 		
-		if (!vehicle.braking && !airBreakPlayed)
+		if (!vehicle.braking && !airBreakPlayed) {
 			airBreakPlayed = true;
+			if (airBreakAS)
+				airBreakAS.Play();
+		}
 		else if (vehicle.braking)
 			airBreakPlayed = false;
 	}

@@ -22,15 +22,16 @@ public class SpecialCarEvent : MonoBehaviour {
 	
 	public virtual void Update(){
 		
-		// Fires at most once: after the first trigger area reports, the object is never checked
-		// again.
-		if (triggered) 
+		// Fires at most once, and only when Start left the event enabled: after the first trigger
+		// area reports, the object is never checked again.
+		if (triggered || !isEnabled) 
 			return;
 		
 		foreach (GameObject tArea in triggerAreas){
 			if ((tArea.GetComponent (typeof(TriggerArea)) as TriggerArea).triggered){
 				StartEvent();
 				triggered = true;
+				break;
 			}
 		}
 		

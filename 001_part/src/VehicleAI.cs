@@ -101,7 +101,9 @@ public class VehicleAI : MonoBehaviour
         VehicleAI self_;
         bool output;
         bool flag;
+        bool following;
         Vector3 idealHeading;
+        Vector3 nextHeading;
         Vector3 headingToVehicle;
         Vector3 vehicleSize;
         UnityScript.Lang.Array vehicles;
@@ -117,6 +119,7 @@ public class VehicleAI : MonoBehaviour
         }
         output = false;
         flag = false;
+        following = false;
         idealHeading = (waypoint.transform.position - transform.position).normalized;
         headingToVehicle = Vector3.zero;
         vehicleSize = Vector3.zero;
@@ -149,10 +152,10 @@ public class VehicleAI : MonoBehaviour
                         // If the current leg is clear, the legs out of the waypoint within range
                         // are checked too, so the car sees cars around a corner.
                         foreach (GameObject nextWp in (( Waypoint ) waypoint.GetComponent( typeof( Waypoint ) )).nextWaypoints) {
-                            if (!(Vector3.Distance( nextWp.transform.position, transform.position ) > obstacleCheckRange)) {
-                                idealHeading = (nextWp.transform.position - waypoint.transform.position).normalized;
+                            if ((bool)nextWp && !(Vector3.Distance( nextWp.transform.position, transform.position ) > obstacleCheckRange)) {
+                                nextHeading = (nextWp.transform.position - waypoint.transform.position).normalized;
                                 if ((bool)(( MeshCollider ) vehicle.GetComponent( typeof( MeshCollider ) )) && !(vehicleSize.magnitude <= 0))
-                                    minDistanceFromPath = vehicleSize.x / 2 + Mathf.Lerp( vehicleSize.z, 0, Mathf.Abs( Vector3.Dot( vehicle.transform.forward, idealHeading ) ) );
+                                    minDistanceFromPath = vehicleSize.x / 2 + Mathf.Lerp( vehicleSize.z, 0, Mathf.Abs( Vector3.Dot( vehicle.transform.forward, nextHeading ) ) );
                                 else
                                     minDistanceFromPath = obstacleMinDistanceFromPath;
                                 if (self_.DistanceFromLine( waypoint.transform.position, nextWp.transform.position, vehicle.transform.position ) < minDistanceFromPath) {
@@ -178,13 +181,14 @@ public class VehicleAI : MonoBehaviour
                                 }
                                 else
                                     maxSpeed = (( Waypoint ) waypoint.GetComponent( typeof( Waypoint ) )).speed;
+                                following = true;
                                 continue;
                             }
                     }
                     else {
-                        // A vehicle off the path restores the waypoint speed, which also undoes an
-                        // earlier following limit.
-                        if (maxSpeed != (( Waypoint ) waypoint.GetComponent( typeof( Waypoint ) )).speed)
+                        // A vehicle off the path restores the waypoint speed, which also undoes a
+                        // following limit from an earlier check, but not one set in this check.
+                        if (!following && maxSpeed != (( Waypoint ) waypoint.GetComponent( typeof( Waypoint ) )).speed)
                             maxSpeed = (( Waypoint ) waypoint.GetComponent( typeof( Waypoint ) )).speed;
                         continue;
                     }
@@ -320,11 +324,12 @@ public class VehicleAI : MonoBehaviour
         Vector3 vClosestPoint;
         vVector1 = (vPoint - vA).normalized;
         vVector2 = (vPoint - vB).normalized;
-        angleAB = Vector3.Angle( vVector1, vVector2 );
+        angleAB = Vector3.Angle( vVector1, vB - vA );
         vClosestPoint = Vector3.Project( vPoint - vA, vB - vA ) + vA;
-        // At 90 degrees or more the point lies beside the segment, so the perpendicular distance
-        // is used; otherwise it is beyond an end, and the nearer endpoint counts.
-        if (angleAB >= 90.0f) {
+        // Within 90 degrees of the segment at both ends the point lies beside it, so the
+        // perpendicular distance is used; otherwise it is beyond an end, and the nearer endpoint
+        // counts.
+        if (angleAB <= 90.0f && Vector3.Angle( vVector2, vA - vB ) <= 90.0f) {
             return Vector3.Distance( vClosestPoint, vPoint );
         }
         if (Vector3.Distance( vPoint, vA ) < Vector3.Distance( vPoint, vB ))

@@ -69,7 +69,7 @@ public class VehicleCamera : MonoBehaviour {
 	/// not read by the camera itself.
 	/// </summary>
 	public void FixedUpdate() {
-		if (target.parent != null && target.parent.rigidbody != null) 
+		if (target != null && target.parent != null && target.parent.rigidbody != null) 
 			currentVelocity = target.parent.transform.InverseTransformDirection(target.parent.rigidbody.velocity).z;
 	}
 
@@ -104,9 +104,8 @@ public class VehicleCamera : MonoBehaviour {
 		// Convert the angle into a rotation
 		Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
 
-		// The ray runs from the target out towards the wanted position and is capped at distance,
-		// so when a wall is hit the camera sits at the hit point, nearer than distance, in front
-		// of the obstacle.
+		// The ray runs from the target out to the wanted position, so when a wall is hit the camera
+		// sits at the hit point, nearer than the wanted position, in front of the obstacle.
 		RaycastHit hit = new RaycastHit();
 
 
@@ -119,7 +118,7 @@ public class VehicleCamera : MonoBehaviour {
 
 		Vector3 direction = (wantedPosition-target.position).normalized;
 
-		if (Physics.Raycast(target.position, direction, out hit, distance)) {
+		if (Physics.Raycast(target.position, direction, out hit, Vector3.Distance(target.position, wantedPosition))) {
 			transform.position = hit.point;
 		} else {
 			transform.position = wantedPosition;

@@ -132,11 +132,16 @@ public class VehicleManager : UnityEngine.MonoBehaviour {
 				if (dist > despawnDistanceRear) {
 					UnityEngine.Object.Destroy((UnityEngine.Object)vehicles[count]);
 					vehicles.RemoveAt(count);
+					// The next entry moves into this slot, so it is checked next.
+					count--;
+					i--;
 				}
 			}
 			else if (dist > despawnDistanceFront) {
 				UnityEngine.Object.Destroy((UnityEngine.Object)vehicles[count]);
 				vehicles.RemoveAt(count);
+				count--;
+				i--;
 			}
 			count++;
 		}
@@ -156,6 +161,9 @@ public class VehicleManager : UnityEngine.MonoBehaviour {
 			if (dist < range) {
 				UnityEngine.Object.Destroy((UnityEngine.Object)vehicles[count]);
 				vehicles.RemoveAt(count);
+				// The next entry moves into this slot, so it is checked next.
+				count--;
+				i--;
 			}
 			count++;
 		}

@@ -209,9 +209,9 @@ public class c : MonoBehaviour
 			}
 			if (fading)
 			{
-				// Alpha moves by fadeSpeed per second, so at 0.15 a full fade from 1 to 0 takes
-				// about 6.7 seconds.
-				alpha += fadeDir * fadeSpeed * Time.deltaTime;
+				// Alpha moves by fadeSpeed per second, on the repaint pass alone, so at 0.15 a full
+				// fade from 1 to 0 takes about 6.7 seconds.
+				if (Event.current.type == EventType.Repaint) alpha += fadeDir * fadeSpeed * Time.deltaTime;
 				alpha = Mathf.Clamp01(alpha);
 				// Clamp01 lands exactly on 0 or 1, which is what lets these equality checks end
 				// the fade.

@@ -49,11 +49,12 @@ public class LangGIU : MonoBehaviour
 		string current = Language.CurrentLanguage().ToString();
 
 		// A choice saved earlier is applied on the first GUI pass and the level loaded at once.
-		// The active loading screen then ends drawing on later passes.
+		// The loading screen, when assigned, then ends drawing on later passes.
 		if(PlayerPrefs.HasKey("LANGUAGE_SELECTED") == true)
 		{
 			Language.SwitchLanguage(PlayerPrefs.GetString("LANGUAGE_SELECTED"));
-			loadingScreen.SetActive(true);
+			if (loadingScreen != null)
+				loadingScreen.SetActive(true);
 			Application.LoadLevel(start);
 		}
 

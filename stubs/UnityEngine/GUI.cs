@@ -31,6 +31,15 @@ namespace UnityEngine
 
 	public class GUILayoutOption { }
 
+	public enum EventType { Repaint }
+
+	/// <summary>The event OnGUI handles: the stand-in runs one OnGUI pass a frame, the repaint.</summary>
+	public class Event
+	{
+		public static readonly Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public static class GUI
 	{
 		/// <summary>One thing OnGUI drew: its kind (Label, Box, Button, Texture), text or texture, tooltip and style.</summary>
